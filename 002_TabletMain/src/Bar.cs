@@ -25,6 +25,16 @@ namespace TabletMain
             BARITEM_KEYBOARD  ,
             BARITEM_MAX = BARITEM_KEYBOARD
         };
+        public enum TStatus
+        {
+            MeasureBar = 1,
+            Projector,
+            TouchScreen,
+            Rotation,
+            Keyboard,
+            Bluetooth,
+            InternalWeb
+        };
         private System.ComponentModel.IContainer components;
         public Image[] ItemImage =new Image[6];
         public Image[] MakeImage =new Image[6];

@@ -8,7 +8,6 @@ using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using WinApi.Hook;
 using WinApi.Display;
-using WinApi.Bluetooth;
 using System.Threading;
 using System.Net.NetworkInformation;
 using System.Media;
