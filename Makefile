@@ -5,6 +5,6 @@ build:
 	dotnet build Tablet.slnx
 
 test: build
-	STUBS_LOG=$(CURDIR)/tests/stubs.log xvfb-run -a -s "-screen 0 1366x768x24" stubs/run dotnet test tests --no-build
+	STUBS_LOG=$(CURDIR)/tests/stubs.log COREAUDIO_ENDPOINT=$(CURDIR)/tests/endpoint xvfb-run -a -s "-screen 0 1366x768x24" stubs/run dotnet test tests --no-build
 
 .PHONY: build test

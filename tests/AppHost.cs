@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -25,20 +26,59 @@ namespace TabletTests
         [DllImport("libc")]
         public static extern int setenv(string name, string value, int overwrite);
 
+        // Mono's WindowsFormsSynchronizationContext sends to the thread that first made one, so
+        // every form of the tests lives on this one UI thread, one Application.Run after another.
+        private static readonly BlockingCollection<Action> runs = new BlockingCollection<Action>();
+        private static readonly Thread uiThread = StartUiThread();
+
+        private static Thread StartUiThread()
+        {
+            Thread thread = new Thread(() =>
+            {
+                foreach (Action run in runs.GetConsumingEnumerable())
+                {
+                    run();
+                }
+            });
+            thread.IsBackground = true;
+            thread.SetApartmentState(ApartmentState.STA);
+            thread.Start();
+            return thread;
+        }
+
+        /// <summary>Runs a call on the UI thread, with a message loop while it lasts.</summary>
+        public static void OnUiThread(Action call)
+        {
+            ManualResetEvent done = new ManualResetEvent(false);
+            runs.Add(() =>
+            {
+                try
+                {
+                    call();
+                }
+                finally
+                {
+                    done.Set();
+                }
+            });
+            done.WaitOne();
+        }
+
         public static AppHost Start(bool waitShown = true)
         {
             AppHost host = new AppHost();
             ManualResetEvent created = new ManualResetEvent(false);
-            host.Thread = new Thread(() =>
+            host.Thread = uiThread;
+            host.ended = new ManualResetEvent(false);
+            runs.Add(() =>
             {
                 host.Form = new Main();
                 host.Form.Shown += (s, e) => host.shown.Set();
                 created.Set();
                 Application.Run(host.Form);
                 host.Form.Dispose();
+                host.ended.Set();
             });
-            host.Thread.SetApartmentState(ApartmentState.STA);
-            host.Thread.Start();
             created.WaitOne();
             if (waitShown && !host.shown.WaitOne(30000))
             {
@@ -46,6 +86,8 @@ namespace TabletTests
             }
             return host;
         }
+
+        public ManualResetEvent ended;
 
         public T Ui<T>(Func<T> call)
         {
@@ -162,7 +204,7 @@ namespace TabletTests
 
         public void Dispose()
         {
-            if (Thread.IsAlive)
+            if (!ended.WaitOne(0))
             {
                 try
                 {
@@ -172,7 +214,7 @@ namespace TabletTests
                 {
                     // Already closing.
                 }
-                Thread.Join(15000);
+                ended.WaitOne(15000);
             }
         }
     }

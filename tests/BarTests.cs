@@ -8,15 +8,19 @@ namespace TabletTests
         [Fact]
         public void StarterEditionSwapsRotationForKeyboard()
         {
-            Bar bar = new Bar();
-            AppHost.SetEdition("Starter");
-            try
+            Bar bar;
+            using (AppHost host = AppHost.Start())
             {
-                bar.CheckWindowsVersion();
-            }
-            finally
-            {
-                AppHost.SetEdition(null);
+                bar = host.Bar;
+                AppHost.SetEdition("Starter");
+                try
+                {
+                    host.Ui(() => bar.CheckWindowsVersion());
+                }
+                finally
+                {
+                    AppHost.SetEdition(null);
+                }
             }
             Assert.False(bar.EnableItem[(int)Bar.BAR_ITEM.BARITEM_ROTATION - 1]);
             Assert.True(bar.EnableItem[(int)Bar.BAR_ITEM.BARITEM_KEYBOARD - 1]);
