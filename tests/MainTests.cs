@@ -21,6 +21,7 @@ namespace TabletTests
             Environment.SetEnvironmentVariable("SENSORS", null);
             Main.CloseTime = 0;
             Main.VolumeCount = 0;
+            Main.Rotation_Enable = true;
         }
 
         public void Dispose()
