@@ -110,6 +110,7 @@ namespace CustomAction
             regKey3.SetValue("Fnkey", strPathLocation + strAppName, RegistryValueKind.String);
             regKey3.Close();
             Thread.Sleep(5000);
+            base.Install(stateSaver);
         }
 
         //*********************************************************************
@@ -122,6 +123,7 @@ namespace CustomAction
             string strPathLocation = Context.Parameters["targetdir"];
             strPathLocation = strPathLocation.TrimEnd('/');
             RegistryKey regKey;
+            base.Uninstall(stateSaver);
             // The utility's processes are closed before its settings and drivers are removed.
             CMD.closeProc("TabletMain");
             CMD.closeProc("PopUpApp_Acc");

@@ -42,7 +42,8 @@ namespace WinApi
         public static void executeapp(string file, string workingDir, string args, bool wait)
         {
             ProcessStartInfo info = new ProcessStartInfo(file, args);
-            info.WorkingDirectory = workingDir;
+            // The folder's separators are the system's own (a no-op on Windows).
+            info.WorkingDirectory = workingDir.Replace('\\', System.IO.Path.DirectorySeparatorChar);
             info.UseShellExecute = false;
             Process proc = Process.Start(info);
             if (wait)
