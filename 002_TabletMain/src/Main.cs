@@ -119,6 +119,8 @@ namespace TabletMain
             // app exits before any hook or event is attached.
             if (!EcApi.EnableECapi())
             {
+                // CloseTimer would tick on the missing bar while the box is open.
+                CloseTimer.Enabled = false;
                 MessageBox.Show("EC Interface driver fail ! ");
                 Application.Exit();
                 return;
