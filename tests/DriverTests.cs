@@ -50,6 +50,15 @@ namespace TabletTests
         }
 
         [Fact]
+        public void EcEnableWithoutTheLibraryOrWithoutStartIo()
+        {
+            // Enabled, handle kept, disabled (StopIO found gives false, missing gives true).
+            Assert.Equal("True True False", EcProbe.Run(EcProbe.Folder("EC_Interface.dll")));
+            Assert.Equal("False False False", EcProbe.Run(EcProbe.Folder(null)));
+            Assert.Equal("True True True", EcProbe.Run(EcProbe.Folder("libdwmapi.so")));
+        }
+
+        [Fact]
         public void LpcJoystickReportsOnlyAfterStartAtTheMiddleOfItsRange()
         {
             LpcApi.GS_READREPORT report = new LpcApi.GS_READREPORT();
