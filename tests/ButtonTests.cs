@@ -166,6 +166,8 @@ namespace TabletTests
                 Click(host, 1);
                 Assert.True(AppHost.WaitFor(() => WinApi.CMD.ExecExist("DisplaySwitch"), 3000));
                 Assert.False(Main.ItemReady);
+                Click(host, 1);
+                Assert.True(WinApi.CMD.ExecExist("DisplaySwitch"));
 
                 AppHost.ClearStubsLog();
                 Main.CloseTime = 1;
