@@ -20,7 +20,6 @@ namespace TabletTests
     {
         public const string Edition = @"HKEY_LOCAL_MACHINE\SOFTWARE\Microsoft\Windows NT\CurrentVersion";
         public Main Form;
-        public Thread Thread;
         private readonly ManualResetEvent shown = new ManualResetEvent(false);
 
         [DllImport("libc")]
@@ -68,7 +67,6 @@ namespace TabletTests
         {
             AppHost host = new AppHost();
             ManualResetEvent created = new ManualResetEvent(false);
-            host.Thread = uiThread;
             host.ended = new ManualResetEvent(false);
             runs.Add(() =>
             {
