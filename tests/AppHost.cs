@@ -45,25 +45,7 @@ namespace TabletTests
             return thread;
         }
 
-        /// <summary>Runs a call on the UI thread, with a message loop while it lasts.</summary>
-        public static void OnUiThread(Action call)
-        {
-            ManualResetEvent done = new ManualResetEvent(false);
-            runs.Add(() =>
-            {
-                try
-                {
-                    call();
-                }
-                finally
-                {
-                    done.Set();
-                }
-            });
-            done.WaitOne();
-        }
-
-        public static AppHost Start(bool waitShown = true)
+        public static AppHost Start()
         {
             AppHost host = new AppHost();
             ManualResetEvent created = new ManualResetEvent(false);
@@ -78,7 +60,7 @@ namespace TabletTests
                 host.ended.Set();
             });
             created.WaitOne();
-            if (waitShown && !host.shown.WaitOne(30000))
+            if (!host.shown.WaitOne(30000))
             {
                 throw new TimeoutException("Main was not shown");
             }

@@ -2,8 +2,6 @@ using System;
 using System.Collections;
 using System.Configuration.Install;
 using System.IO;
-using System.Threading.Tasks;
-using System.Windows.Forms;
 using CustomAction;
 using Microsoft.Win32;
 using Xunit;
@@ -65,35 +63,49 @@ namespace TabletTests
         }
 
         [Fact]
-        public void RestartQuestionAnsweredYesAsksWindowsToRestart()
+        public void ExampleHostAsksTheRestartQuestionAfterInstallAndOnlyYesRestarts()
         {
-            Control owner = null;
-            AppHost.OnUiThread(() => { owner = new Control(); owner.CreateControl(); IntPtr handle = owner.Handle; });
-            AppHost.ClearStubsLog();
-            Task question = Task.Run(() => AppHost.OnUiThread(() => AppHost.Call(editor, "ManifestEditor_AfterInstall", null, null)));
-            Assert.Contains("you must restart your computer", AppHost.AnswerMessageBox(owner, DialogResult.Yes));
-            Assert.True(question.Wait(5000));
-            Assert.Contains("ExitWindowsEx(0x6)", AppHost.StubsLog());
+            foreach (string answer in new[] { "Yes", "No" })
+            {
+                AppHost.ClearStubsLog();
+                AppProcess host = AppProcess.Start("mono", "\"" + AppProcess.InstallHost + "\" install " + folder);
+                try
+                {
+                    Assert.True(AppProcess.Click(answer));
+                    Assert.True(host.EndsCleanly());
+                    Assert.Equal(answer == "Yes", AppHost.StubsLog().Contains("ExitWindowsEx(0x6)"));
+                }
+                finally
+                {
+                    host.Kill();
+                }
+            }
         }
 
         [Fact]
         public void UninstallClosesTheProgramsRemovesSettingsDriversAndTheRunValue()
         {
-            foreach (string name in new[] { "TabletMain", "PopUpApp_Acc", "SAR" })
+            AppProcess tabletMain = AppProcess.StartTabletMain("SENSORS=Ready");
+            try
             {
-                File.Copy(Path.Combine(Paths.Root, "stubs", "bin", "waitprog"), Path.Combine(folder, name));
-                WinApi.CMD.executeapp(Path.Combine(folder, name), folder, "", false);
-                Assert.True(AppHost.WaitFor(() => WinApi.CMD.ExecExist(name), 3000));
+                Assert.True(AppHost.WaitFor(() => WinApi.CMD.ExecExist("PopUpApp_Acc"), 15000));
+                WinApi.CMD.executeapp(Paths.Sar, Path.GetDirectoryName(Paths.Sar), "", false);
+                Assert.True(AppHost.WaitFor(() => WinApi.CMD.ExecExist("TabletMain") && WinApi.CMD.ExecExist("SAR"), 3000));
+                Registry.SetValue(@"HKEY_CURRENT_USER\Software\DORDANOR\Tablet\RF", "ACT", 1);
+                Registry.SetValue(Run, "Fnkey", folder + "\\TabletMain.exe");
+
+                editor.Uninstall(new Hashtable());
+
+                Assert.True(tabletMain.Exited(5000));
+                Assert.False(WinApi.CMD.ExecExist("TabletMain") || WinApi.CMD.ExecExist("PopUpApp_Acc") || WinApi.CMD.ExecExist("SAR"));
+                Assert.Null(Registry.CurrentUser.OpenSubKey(@"Software\DORDANOR\Tablet"));
+                Assert.Equal(new[] { "/U EC_Interface.inf /S", "/U LPCtoHID.inf /S" }, DpinstCalls());
+                Assert.Null(Registry.GetValue(Run, "Fnkey", null));
             }
-            Registry.SetValue(@"HKEY_CURRENT_USER\Software\DORDANOR\Tablet\RF", "ACT", 1);
-            Registry.SetValue(Run, "Fnkey", folder + "\\TabletMain.exe");
-
-            editor.Uninstall(new Hashtable());
-
-            Assert.False(WinApi.CMD.ExecExist("TabletMain") || WinApi.CMD.ExecExist("PopUpApp_Acc") || WinApi.CMD.ExecExist("SAR"));
-            Assert.Null(Registry.CurrentUser.OpenSubKey(@"Software\DORDANOR\Tablet"));
-            Assert.Equal(new[] { "/U EC_Interface.inf /S", "/U LPCtoHID.inf /S" }, DpinstCalls());
-            Assert.Null(Registry.GetValue(Run, "Fnkey", null));
+            finally
+            {
+                tabletMain.Kill();
+            }
         }
     }
 }

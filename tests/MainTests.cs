@@ -69,17 +69,17 @@ namespace TabletTests
         [Fact]
         public void WithoutTheEcDriverTheProgramSaysSoAndExits()
         {
-            AppHost.setenv("EC_STARTIO", "0", 1);
+            AppHost.ClearStubsLog();
+            AppProcess app = AppProcess.StartTabletMain("EC_STARTIO=0");
             try
             {
-                AppHost host = AppHost.Start(false);
-                string text = AppHost.AnswerMessageBox(host.Form, DialogResult.OK);
-                Assert.Contains("EC Interface driver fail !", text);
-                Assert.True(host.ended.WaitOne(15000));
+                Assert.True(AppProcess.Click("OK"));
+                Assert.True(app.EndsCleanly());
+                Assert.Contains("EC: StartIO failed", AppHost.StubsLog());
             }
             finally
             {
-                AppHost.setenv("EC_STARTIO", "1", 1);
+                app.Kill();
             }
         }
 
@@ -174,15 +174,25 @@ namespace TabletTests
         }
 
         [Fact]
-        public void ClosingReleasesTheEcAndRemovesTheHook()
+        public void ClosingThroughTheMainWindowReleasesTheEcAndEndsCleanly()
         {
-            AppHost host = AppHost.Start();
-            Bar bar = host.Bar;
+            // A notification area, so that the tray icon is shown and must be taken down.
+            AppProcess tray = AppProcess.Start("trayer", "");
+            Assert.True(AppProcess.Shown("panel"));
             AppHost.ClearStubsLog();
-            host.Dispose();
-            Assert.Contains("EC: StopIO", AppHost.StubsLog());
-            AppHost.Press(0x01);
-            Assert.False(bar.Visible);
+            AppProcess app = AppProcess.StartTabletMain();
+            try
+            {
+                Assert.True(AppHost.WaitFor(() => AppHost.StubsLog().Contains("EC: StartIO ok"), 15000));
+                Assert.True(AppProcess.Close("FnKeyTablet"));
+                Assert.True(app.EndsCleanly());
+                Assert.Contains("EC: StopIO", AppHost.StubsLog());
+            }
+            finally
+            {
+                app.Kill();
+                tray.Kill();
+            }
         }
     }
 }

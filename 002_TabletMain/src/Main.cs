@@ -167,6 +167,7 @@ namespace TabletMain
         {
             EcApi.disableEcapi();
             m_HookMain.Uninstall();
+            TabletNotify.Dispose();
         }
 
         /// <summary>
