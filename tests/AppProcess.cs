@@ -126,33 +126,52 @@ namespace TabletTests
         [DllImport("libX11")]
         private static extern int XSendEvent(IntPtr display, IntPtr window, bool propagate, IntPtr eventMask, long[] xevent);
 
-        /// <summary>The window of this name at or below this one; with client, its first child.</summary>
-        private static IntPtr Find(IntPtr display, IntPtr window, string name, bool client = false)
+        private static IntPtr[] Children(IntPtr display, IntPtr window)
+        {
+            IntPtr root, parent, list;
+            int count;
+            IntPtr[] children = new IntPtr[0];
+            if (XQueryTree(display, window, out root, out parent, out list, out count) != 0 && list != IntPtr.Zero)
+            {
+                children = new IntPtr[count];
+                Marshal.Copy(list, children, 0, count);
+                XFree(list);
+            }
+            return children;
+        }
+
+        private static string Name(IntPtr display, IntPtr window)
         {
             IntPtr text;
-            if (XFetchName(display, window, out text) != 0 && text != IntPtr.Zero)
+            if (XFetchName(display, window, out text) == 0 || text == IntPtr.Zero)
             {
-                bool found = Marshal.PtrToStringAnsi(text) == name;
-                XFree(text);
-                if (found && !client)
-                {
-                    return window;
-                }
-                name = found ? null : name;
+                return null;
             }
-            IntPtr root, parent, children;
-            int count;
-            IntPtr match = IntPtr.Zero;
-            if (XQueryTree(display, window, out root, out parent, out children, out count) != 0 && children != IntPtr.Zero)
+            string name = Marshal.PtrToStringAnsi(text);
+            XFree(text);
+            return name;
+        }
+
+        /// <summary>
+        /// The window of this name at or below this one, the topmost first; with client, its
+        /// client area (a Mono control's first child window), which takes the mouse.
+        /// </summary>
+        private static IntPtr Find(IntPtr display, IntPtr window, string name, bool client)
+        {
+            IntPtr[] children = Children(display, window);
+            if (Name(display, window) == name)
             {
-                for (int i = count - 1; i >= 0 && match == IntPtr.Zero; i--)
-                {
-                    IntPtr child = Marshal.ReadIntPtr(children, i * IntPtr.Size);
-                    match = name == null ? child : Find(display, child, name, client);
-                }
-                XFree(children);
+                return client && children.Length > 0 ? children[0] : window;
             }
-            return match;
+            for (int i = children.Length - 1; i >= 0; i--)
+            {
+                IntPtr match = Find(display, children[i], name, client);
+                if (match != IntPtr.Zero)
+                {
+                    return match;
+                }
+            }
+            return IntPtr.Zero;
         }
 
         /// <summary>
