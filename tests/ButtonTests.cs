@@ -43,13 +43,13 @@ namespace TabletTests
             });
         }
 
-        private static void ClickMeasureBar(AppHost host, string handler, int x)
+        private static void ClickMeasureBar(AppHost host, string handler, int x, MouseButtons button = MouseButtons.Left)
         {
             MeasureBar measure = host.Bar._bMeasureBar;
             host.Ui(() =>
             {
                 measure.UI.Refresh();
-                AppHost.Call(measure, handler, measure.UI, new MouseEventArgs(MouseButtons.Left, 1, x, 25, 0));
+                AppHost.Call(measure, handler, measure.UI, new MouseEventArgs(button, 1, x, 25, 0));
                 measure.UpdateInfo();
             });
         }
@@ -85,6 +85,9 @@ namespace TabletTests
                 ClickMeasureBar(host, "UI_MouseClick", 125);
                 Assert.Equal(49, new CoreAudioApi.Audio().GetVolume());
                 ClickMeasureBar(host, "UI_MouseMove", 200);
+                Assert.Equal(100, new CoreAudioApi.Audio().GetVolume());
+                // The pointer passing over the track with no button down sets nothing.
+                ClickMeasureBar(host, "UI_MouseMove", 125, MouseButtons.None);
                 Assert.Equal(100, new CoreAudioApi.Audio().GetVolume());
 
                 ClickMeasureBar(host, "UI_MouseClick", 10);
@@ -204,8 +207,11 @@ namespace TabletTests
         [Fact]
         public void RotationButtonStaysHighlightedWithoutAnAccelerometer()
         {
+            // A ready ambient light sensor is no accelerometer.
+            Environment.SetEnvironmentVariable("SENSORS", "97F115C8-599A-4153-8894-D2D12899918A:Ready");
             using (AppHost host = AppHost.Start())
             {
+                Assert.False(WinApi.CMD.ExecExist("PopUpApp_Acc"));
                 AppHost.Press(0x01);
                 Click(host, 4);
                 Assert.True(host.Bar.TargetItem[4]);

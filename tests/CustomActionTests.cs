@@ -101,6 +101,10 @@ namespace TabletTests
                 Assert.Null(Registry.CurrentUser.OpenSubKey(@"Software\DORDANOR\Tablet"));
                 Assert.Equal(new[] { "/U EC_Interface.inf /S", "/U LPCtoHID.inf /S" }, DpinstCalls());
                 Assert.Null(Registry.GetValue(Run, "Fnkey", null));
+
+                // With the Run value already gone, as after removing it by hand, uninstall still ends.
+                editor.Uninstall(new Hashtable());
+                Assert.Equal(4, DpinstCalls().Length);
             }
             finally
             {

@@ -95,6 +95,7 @@ namespace CustomAction
             {
                 // DeleteSubKeyTree removes a child of the opened key, so the parent is opened to
                 // delete "Tablet".
+                regKey2.Close();
                 regKey2 = Registry.CurrentUser.OpenSubKey("Software\\DORDANOR", true);
                 regKey2.DeleteSubKeyTree("Tablet");
                 regKey2.Close();
@@ -131,6 +132,7 @@ namespace CustomAction
             regKey = Registry.CurrentUser.OpenSubKey("Software\\DORDANOR\\Tablet", true);
             if (regKey != null)
             {
+                regKey.Close();
                 regKey = Registry.CurrentUser.OpenSubKey("Software\\DORDANOR", true);
                 regKey.DeleteSubKeyTree("Tablet");
                 regKey.Close();
@@ -143,9 +145,8 @@ namespace CustomAction
                 "SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Run", true);
             if (regKey != null)
             {
-                // DeleteValue throws if "Fnkey" is absent, for example when the Run entry was
-                // removed by hand.
-                regKey.DeleteValue("Fnkey");
+                // A "Fnkey" value that is already absent, for example removed by hand, is no error.
+                regKey.DeleteValue("Fnkey", false);
                 regKey.Close();
             }
         }

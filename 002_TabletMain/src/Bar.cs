@@ -187,7 +187,7 @@ namespace TabletMain
             }
         }
         /// <summary>
-        /// Returns true when any sensor reports Ready. Any exception from the sensor API yields
+        /// Returns true when a 3D accelerometer reports Ready. Any exception from the sensor API yields
         /// false.
         /// </summary>
         public bool ChkAcceleroMeterEXist()
@@ -199,7 +199,7 @@ namespace TabletMain
                 Guid AccelerometerSensor = new Guid("{C2FB0F5F-E2D2-4C78-BCD0-352A9582819D}");
                 foreach (Sensor sensor in mySensors)
                 {
-                    if (sensor.State == SensorState.Ready)
+                    if (sensor.State == SensorState.Ready && sensor.TypeId == AccelerometerSensor)
                     {
                         return true;
 

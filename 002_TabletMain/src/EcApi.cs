@@ -160,16 +160,17 @@ namespace TabletMain{
        public static bool WaitMailbox()
        {
            int i = 0;
+           byte mailbox;
            // Polls mailbox offset 0 until it reads zero, for at most 30 tries with 100 ms sleeps
            // between them (about 3 seconds). A missing Read_Offset export also reads as 0, so the
            // wait then succeeds at once.
-           while ((bRead_Offset(0) != 0) && (i < 30))
+           while (((mailbox = bRead_Offset(0)) != 0) && (i < 30))
            {
                System.Threading.Thread.Sleep(100);
                i++;
            }
-           // i only reaches 30 when every poll saw a nonzero mailbox, so this means timeout.
-           if (i >= 30)
+           // The last read decides: a mailbox still nonzero when the tries run out means timeout.
+           if (mailbox != 0)
                return false;
            else
                return true;

@@ -215,10 +215,10 @@ namespace TabletMain
                 bool is_success = sIO();
                 if (!is_success)
                 {
-                    // On a failed start the module is released, but hMod keeps the old handle, so
-                    // later calls look up exports through a handle that no longer refers to a
-                    // loaded module.
+                    // On a failed start the module is released and hMod cleared, so later wrapper
+                    // calls report failure through their own lookups.
                     FreeLibrary(hMod);
+                    hMod = IntPtr.Zero;
                     return false;
                 }
                 return true;

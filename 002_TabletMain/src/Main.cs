@@ -652,6 +652,7 @@ namespace TabletMain
                 string so = Convert.ToString(Registry.GetValue(@"HKEY_LOCAL_MACHINE\SOFTWARE\Microsoft\Windows NT\CurrentVersion", "EditionID", ""));
                 regKey.SetValue("Windows7", so, RegistryValueKind.String);
 
+                regKey.Close();
                 regKey = Registry.CurrentUser.CreateSubKey(@"Software\DORDANOR\Tablet\Brightness");
                 byte bRead = EcApi.bRead_Port(0x1083);
                 regKey.SetValue("Value", (int)bRead, RegistryValueKind.DWord);
@@ -669,11 +670,14 @@ namespace TabletMain
                     light_Value = false;
                 }
                 regKey.SetValue("LightSensor", light_Value ? 1 : 0, RegistryValueKind.DWord);
+                regKey.Close();
                 regKey = Registry.CurrentUser.CreateSubKey(@"Software\DORDANOR\Tablet\G-Sensor");
                 regKey.SetValue("Enable", 0, RegistryValueKind.DWord);
+                regKey.Close();
                 regKey = Registry.CurrentUser.CreateSubKey(@"Software\DORDANOR\Tablet\RF");
                 byte bRead_RF = EcApi.bRead_Port(0x1081);
                 regKey.SetValue("ACT", (int)bRead_RF, RegistryValueKind.DWord);
+                regKey.Close();
                 regKey = Registry.CurrentUser.CreateSubKey(@"Software\DORDANOR\Tablet\SAR");
             }
 

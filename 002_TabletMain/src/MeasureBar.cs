@@ -104,6 +104,11 @@ namespace TabletMain
             if (e.X >= this.UI.Height)
             {
                 Main.CloseTime = 10;
+                // The pointer passing over the bar keeps it open; only a drag sets the level.
+                if (e.Button == MouseButtons.None)
+                {
+                    return;
+                }
                 // x2 and w2 are only set in UI_Paint, so this mapping uses the layout from the
                 // last paint.
                 if (e.X < this.x2)
@@ -311,10 +316,10 @@ namespace TabletMain
             w2 = w1 - 8;
             h2 = h1 - 8;
 
-            g.FillRectangle(new SolidBrush(System.Drawing.Color.LightGray), x1, y1, w1, h1);
+            g.FillRectangle(Brushes.LightGray, x1, y1, w1, h1);
             // Multiplying before dividing keeps precision: Volume 50 of 100 with w2 = 121 fills 60
             // pixels.
-            g.FillRectangle(new SolidBrush(System.Drawing.Color.DarkGray), x2, y2, w2 * Volume / MAxVolume, h2);
+            g.FillRectangle(Brushes.DarkGray, x2, y2, w2 * Volume / MAxVolume, h2);
         }
 
         private void timer1_Tick(object sender, EventArgs e)

@@ -103,12 +103,15 @@ namespace TabletMain
             {
                 font = new Font("Calibri", i, FontStyle.Bold);
                 sz = g.MeasureString(txt, font);
+                font.Dispose();
                 i++;
             } while (sz.Height <= 30);
 
             font = new Font("Calibri", i - 1, FontStyle.Bold);
             sz = g.MeasureString(txt, font);
             g.DrawString(txt, font, b, 10, (((PictureBox)sender).Height - sz.Height) / 2);
+            font.Dispose();
+            b.Dispose();
 
         }
         private void SetToEC()
@@ -182,7 +185,7 @@ namespace TabletMain
                 b = new SolidBrush(Color.White);
                 // Only the On state gets a dark gray bar, inset 16 px at each side and 2 px at top
                 // and bottom.
-                g.FillRectangle(new SolidBrush(Color.DarkGray),
+                g.FillRectangle(Brushes.DarkGray,
                                  16,//x,
                                  2,//y,
                                  ((PictureBox)sender).Width - 16-16,//width,
@@ -199,6 +202,7 @@ namespace TabletMain
             {
                 font = new Font("Calibri", i, FontStyle.Bold);
                 sz = g.MeasureString(ItemName[index], font);
+                font.Dispose();
                 i++;
             } while (sz.Height <= ((PictureBox)sender).Height - 1);
 
@@ -210,6 +214,8 @@ namespace TabletMain
             sz = g.MeasureString(txt_onoff, font);
             // The On/Off text is right-aligned 17 px in from the item's right edge.
             g.DrawString(txt_onoff, font, b, Item[index].Width - 17 - (sz.Width), (Item[index].Height  - sz.Height) / 2);
+            font.Dispose();
+            b.Dispose();
         }
         /// <summary>
         /// The index is not used, and the whole form is repainted.
