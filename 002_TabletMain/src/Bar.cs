@@ -380,18 +380,18 @@ namespace TabletMain
            
             // Control names are "I1".."I6"; "I3" trims to "3", parses as decimal 3, and the
             // decrement below makes it array index 2.
-            byte pos= (byte)Convert.ToByte(pname.Trim(new Char[] { 'I' }), 10);
+            byte pos= Convert.ToByte(pname.Trim(new Char[] { 'I' }), 10);
             byte bdata;
             byte bdata2;
             int i;
             pos--;
             // Items whose mask is false start no action; they only show the pressed image while
             // held.
-            if (MaskTargetItem[(int)pos])
+            if (MaskTargetItem[pos])
             {
                 // Provisional toggle; each case below overwrites it from the real state (process
                 // running or popup visible).
-                TargetItem[(int)pos] = (TargetItem[(int)pos]==true)?false:true;
+                TargetItem[pos] = (TargetItem[pos]==true)?false:true;
 
                 Main.CloseTime = 10;
                 switch (pos + 1)
@@ -425,11 +425,11 @@ namespace TabletMain
                         // the toggle above.
                         if (WinApi.CMD.ExecExist("osk"))
                         {
-                            TargetItem[(int)pos] = true;
+                            TargetItem[pos] = true;
                         }
                         else
                         {
-                            TargetItem[(int)pos] = false;
+                            TargetItem[pos] = false;
                         }
 
                         this.Refresh();
@@ -441,7 +441,7 @@ namespace TabletMain
                         {
                             if ((AcceleroMeterExist) && (Main.Rotation_Enable))
                             {
-                                if ((TargetItem[(int)pos]) && (WinApi.CMD.ExecExist("PopUpApp_Acc")))
+                                if ((TargetItem[pos]) && (WinApi.CMD.ExecExist("PopUpApp_Acc")))
                                 {
                                     WinApi.CMD.closeProc("PopUpApp_Acc");
                                     Main.Rotation_Status = false;
@@ -457,7 +457,7 @@ namespace TabletMain
                             }
                             else
                             {
-                                TargetItem[(int)pos] = true;
+                                TargetItem[pos] = true;
                             }
                             Main.ItemReady = false;
                             _bSelector.Hide();
@@ -473,12 +473,12 @@ namespace TabletMain
                         // accelerometer was found.
                         if ((!WinApi.CMD.ExecExist("PopUpApp_Acc")) || !(AcceleroMeterExist))
                         {
-                            TargetItem[(int)pos] = true;
+                            TargetItem[pos] = true;
 
                         }
                         else
                         {
-                            TargetItem[(int)pos] = false;
+                            TargetItem[pos] = false;
 
                         }
 
@@ -506,11 +506,11 @@ namespace TabletMain
                         }
                         if ((WinApi.CMD.ExecExist("DisplaySwitch")))
                         {
-                            TargetItem[(int)pos] = true;
+                            TargetItem[pos] = true;
                         }
                         else
                         {
-                            TargetItem[(int)pos] = false;
+                            TargetItem[pos] = false;
                         }
                         this.Refresh();
                         RefreshItem();
@@ -537,11 +537,11 @@ namespace TabletMain
                         }
                         if (_bMeasureBar.Visible)
                         {
-                            TargetItem[(int)pos] = true;
+                            TargetItem[pos] = true;
                         }
                         else
                         {
-                            TargetItem[(int)pos] = false;
+                            TargetItem[pos] = false;
  
 
                         }
@@ -574,11 +574,11 @@ namespace TabletMain
                         }
                         if (_bMeasureBar.Visible)
                         {
-                            TargetItem[(int)pos] = true;
+                            TargetItem[pos] = true;
                         }
                         else
                         {
-                            TargetItem[(int)pos] = false;
+                            TargetItem[pos] = false;
 
 
                         }
@@ -648,11 +648,11 @@ namespace TabletMain
                             _bSelector.Hide();
                         if (_bSelector.Visible)
                         {
-                            TargetItem[(int)pos] = true;
+                            TargetItem[pos] = true;
                         }
                         else
                         {
-                            TargetItem[(int)pos] = false;
+                            TargetItem[pos] = false;
 
 
                         }
@@ -681,7 +681,7 @@ namespace TabletMain
             }
 
             string pname = ((PictureBox)sender).Name;
-            byte pos = (byte)Convert.ToByte(pname.Trim(new Char[] { 'I' }), 10);
+            byte pos = Convert.ToByte(pname.Trim(new Char[] { 'I' }), 10);
             // Here pos is not decremented, so it is compared with the 1-based enum value directly.
             switch (pos)
             {
@@ -697,7 +697,7 @@ namespace TabletMain
         private void ItemPaint(object sender, System.Windows.Forms.PaintEventArgs e)
         {
             string pname = ((PictureBox)sender).Name;
-            byte pos = (byte)Convert.ToByte(pname.Trim(new Char[] { 'I' }), 10);
+            byte pos = Convert.ToByte(pname.Trim(new Char[] { 'I' }), 10);
             pos--;
             CheckWindowsVersion();
             // Disabled slots have no PictureBox, so they are never painted.

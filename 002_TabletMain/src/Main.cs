@@ -226,7 +226,7 @@ namespace TabletMain
             // Only a VCode of 1 adds the 0xE000 prefix the constants carry. For example, VCode 1
             // with ScanCode 1 gives 0xE001, which is FnScanCode. VCode 0 leaves the raw scan code,
             // and that matches no case.
-            ushort vsc = (ushort)((ushort)m_HookMain.VCode * 0xE000 + (ushort)m_HookMain.ScanCode);
+            ushort vsc = (ushort)(m_HookMain.VCode * 0xE000 + m_HookMain.ScanCode);
 
             switch (vsc)
             {
@@ -287,7 +287,7 @@ namespace TabletMain
 
         private void Main_KeyUp(object sender, KeyEventArgs e)
         {
-            ushort vsc = (ushort)((ushort)m_HookMain.VCode * 0xE000 + (ushort)m_HookMain.ScanCode);
+            ushort vsc = (ushort)(m_HookMain.VCode * 0xE000 + m_HookMain.ScanCode);
 
             switch (vsc)
             {
