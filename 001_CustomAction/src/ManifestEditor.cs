@@ -64,7 +64,6 @@ namespace CustomAction
             // Paths below are built by plain concatenation, so targetdir must already end with a
             // backslash for "dpinst.exe" and "TabletMain.exe" to land inside it.
             strPathLocation = strPathLocation.TrimEnd('/');
-            string strRegKeyValue;
             string strAppName;
             RegistryKey reg;
             RegistryKey regKey;

@@ -206,7 +206,7 @@ namespace TabletMain
                     }
                 }  
             }
-            catch (Exception e) {
+            catch (Exception) {
             }
              return false;
         }

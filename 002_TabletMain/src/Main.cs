@@ -659,16 +659,7 @@ namespace TabletMain
                 byte bRead_LightSensor = EcApi.bRead_Port(0x1085);
                 // Bit 0x02 of port 0x1085 holds the light-sensor setting, and the same bit is
                 // written back below.
-                bool l = ((bRead_LightSensor & 0x02) > 0);
-                bool light_Value;
-                if (l)
-                {
-                    light_Value = true;
-                }
-                else
-                {
-                    light_Value = false;
-                }
+                bool light_Value = ((bRead_LightSensor & 0x02) > 0);
                 regKey.SetValue("LightSensor", light_Value ? 1 : 0, RegistryValueKind.DWord);
                 regKey.Close();
                 regKey = Registry.CurrentUser.CreateSubKey(@"Software\DORDANOR\Tablet\G-Sensor");

@@ -117,7 +117,7 @@ namespace TabletMain
                 }
                 else if (e.X >= this.x2 + this.w2)
                 {
-                    i = this.MAxVolume; ;
+                    i = this.MAxVolume;
                 }
                 else
                 {
@@ -198,7 +198,7 @@ namespace TabletMain
                 }
                 else if (e.X >= this.x2 + this.w2)
                 {
-                    i = this.MAxVolume; ;
+                    i = this.MAxVolume;
                 }
                 else
                 {
@@ -241,11 +241,7 @@ namespace TabletMain
             {
                 case 1:
                     Volume = AudioDevice.GetVolume();
-
-                    if (AudioDevice.GetMuteStatus() == true)
-                        mutestatus = true;
-                    else
-                        mutestatus = false;
+                    mutestatus = AudioDevice.GetMuteStatus();
 
                     break;
                 case 2:
