@@ -252,7 +252,7 @@ namespace TabletMain
                         // ms, hides it after about 3 s.
                         if (!_bBar.Visible)
                         {
-                            _bBar._bMeasureBar.index = 1;
+                            _bBar._bMeasureBar.index = (int)Bar.BAR_ITEM.BARITEM_VOLUME;
                             _bBar._bMeasureBar.SetBounds((Screen.PrimaryScreen.Bounds.Width - _bBar._bMeasureBar.Width) / 2, Screen.PrimaryScreen.WorkingArea.Height - _bBar._bMeasureBar.Height - 5, _bBar._bMeasureBar.Width, _bBar._bMeasureBar.Height);
                             _bBar._bMeasureBar.UpdateInfo();
                             _bBar._bMeasureBar.Refresh();
@@ -270,7 +270,7 @@ namespace TabletMain
                             {
                                 CallProgram();
                             }
-                            _bBar.callmeasureBar(1);
+                            _bBar.callmeasureBar((int)Bar.BAR_ITEM.BARITEM_VOLUME);
                         }
                     }
                     break;

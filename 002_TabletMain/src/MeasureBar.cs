@@ -128,13 +128,13 @@ namespace TabletMain
                 }
                 switch (index)
                 {
-                    case 1:
+                    case (int)Bar.BAR_ITEM.BARITEM_VOLUME:
                         this.AudioDevice.SetVolume((float)i);
                         VolumeCount = 26;
                         break;
-                    case 2:
+                    case (int)Bar.BAR_ITEM.BARITEM_HDMI:
                         break;
-                    case 3:
+                    case (int)Bar.BAR_ITEM.BARITEM_BRIGHTNESS:
                         if (LightSensorEn == false)
                         {
                             CountToSendQuery = 3;
@@ -162,15 +162,15 @@ namespace TabletMain
                 Main.CloseTime = 10;
                 switch (index)
                 {
-                    case 1:
+                    case (int)Bar.BAR_ITEM.BARITEM_VOLUME:
                         // Sends the system mute key instead of calling the audio device. The icon
                         // follows on the next UpdateInfo poll.
                         keybd_event(VK_VOLUME_MUTE, 0, 0, 0);
                         VolumeCount = 26;
                         break;
-                    case 2:
+                    case (int)Bar.BAR_ITEM.BARITEM_HDMI:
                         break;
-                    case 3:
+                    case (int)Bar.BAR_ITEM.BARITEM_BRIGHTNESS:
                         A = EcApi.bRead_Port(0x1085);
                         // LightSensorEn still holds the state before the toggle, so the registry
                         // gets the new state: 1 when automatic brightness was just switched on.
@@ -206,12 +206,12 @@ namespace TabletMain
                 }
                 switch (index)
                 {
-                    case 1:
+                    case (int)Bar.BAR_ITEM.BARITEM_VOLUME:
                         this.AudioDevice.SetVolume((float)i);
                         break;
-                    case 2:
+                    case (int)Bar.BAR_ITEM.BARITEM_HDMI:
                         break;
-                    case 3:
+                    case (int)Bar.BAR_ITEM.BARITEM_BRIGHTNESS:
                         
                         if (LightSensorEn == false)
                         {
@@ -239,14 +239,14 @@ namespace TabletMain
 
             switch (index)
             {
-                case 1:
+                case (int)Bar.BAR_ITEM.BARITEM_VOLUME:
                     Volume = AudioDevice.GetVolume();
                     mutestatus = AudioDevice.GetMuteStatus();
 
                     break;
-                case 2:
+                case (int)Bar.BAR_ITEM.BARITEM_HDMI:
                     break;
-                case 3:
+                case (int)Bar.BAR_ITEM.BARITEM_BRIGHTNESS:
                     A = EcApi.bRead_Port(0x1085);
                     // Both flags come from bit 0x02 of port 0x1085, so here LightSensorEn always
                     // equals LightSensorExist.
@@ -293,7 +293,7 @@ namespace TabletMain
             IconLengh = UI.Height;
             switch (index)
             {
-                case 1:
+                case (int)Bar.BAR_ITEM.BARITEM_VOLUME:
                     g.DrawImage(StSP[(mutestatus == true) ? 2 : 1], (UI.Height - IconLengh) / 2, (UI.Height - IconLengh) / 2, IconLengh, IconLengh);
                     break;
                 default:
