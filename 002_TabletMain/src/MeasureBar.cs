@@ -26,7 +26,7 @@ namespace TabletMain
         private int OLDVolume = 100;    //defalut 100;
         private int MAxVolume = 100;
 
-        public System.Drawing.Image[] StSP = new System.Drawing.Image[4];
+        public System.Drawing.Image[] IconImage = new System.Drawing.Image[4];
 
         public System.Drawing.Brush myBrush;
         CoreAudioApi.Audio AudioDevice;
@@ -76,10 +76,10 @@ namespace TabletMain
             AudioDevice = new CoreAudioApi.Audio();
             ResourceManager rm = new ResourceManager("TabletMain.Properties.Resources", typeof(Main).Assembly);
 
-            StSP[0] = (Image)rm.GetObject("luminance");
-            StSP[1] = (Image)rm.GetObject("volume");
-            StSP[2] = (Image)rm.GetObject("volume_mute");
-            StSP[3] = (Image)rm.GetObject("luminance_auto");
+            IconImage[0] = (Image)rm.GetObject("luminance");
+            IconImage[1] = (Image)rm.GetObject("volume");
+            IconImage[2] = (Image)rm.GetObject("volume_mute");
+            IconImage[3] = (Image)rm.GetObject("luminance_auto");
 
             UI = new PictureBox();
             UI.SizeMode = PictureBoxSizeMode.Zoom;
@@ -154,7 +154,7 @@ namespace TabletMain
         {
             int i = 0;
             Byte A = 0x00;
-            RegistryKey bkoffKey;
+            RegistryKey brightnessKey;
             // The icon is a square of side UI.Height at the left. Clicks inside it toggle, clicks
             // right of it set the level, and other clicks do nothing.
             if (e.X > 0 && e.X < UI.Height && e.Y > 0 && e.Y < UI.Height)
@@ -182,9 +182,9 @@ namespace TabletMain
 
                         // The Brightness key is opened, not created, so it has to exist
                         // beforehand.
-                        bkoffKey = Registry.CurrentUser.OpenSubKey(@"Software\DORDANOR\Tablet\Brightness", true);
-                        bkoffKey.SetValue("LightSensor", (LightSensorEn ? 0 : 1), RegistryValueKind.DWord);
-                        bkoffKey.Close();
+                        brightnessKey = Registry.CurrentUser.OpenSubKey(@"Software\DORDANOR\Tablet\Brightness", true);
+                        brightnessKey.SetValue("LightSensor", (LightSensorEn ? 0 : 1), RegistryValueKind.DWord);
+                        brightnessKey.Close();
                         VolumeCount = 26;
                         break;
                 }
@@ -217,9 +217,9 @@ namespace TabletMain
                         {
                             EcApi.bWrite_Port(0x1084, (byte)(i + 128));
                             this.TargetBrightness = i;
-                            bkoffKey = Registry.CurrentUser.OpenSubKey(@"Software\DORDANOR\Tablet\Brightness", true);
-                            bkoffKey.SetValue("Value", i, RegistryValueKind.DWord);
-                            bkoffKey.Close();
+                            brightnessKey = Registry.CurrentUser.OpenSubKey(@"Software\DORDANOR\Tablet\Brightness", true);
+                            brightnessKey.SetValue("Value", i, RegistryValueKind.DWord);
+                            brightnessKey.Close();
                         }
                         break;
                 }
@@ -294,10 +294,10 @@ namespace TabletMain
             switch (index)
             {
                 case (int)Bar.BAR_ITEM.BARITEM_VOLUME:
-                    g.DrawImage(StSP[(mutestatus == true) ? 2 : 1], (UI.Height - IconLengh) / 2, (UI.Height - IconLengh) / 2, IconLengh, IconLengh);
+                    g.DrawImage(IconImage[(mutestatus == true) ? 2 : 1], (UI.Height - IconLengh) / 2, (UI.Height - IconLengh) / 2, IconLengh, IconLengh);
                     break;
                 default:
-                    g.DrawImage(StSP[(LightSensorEn == true) ? 3 : 0], (UI.Height - IconLengh) / 2, (UI.Height - IconLengh) / 2, IconLengh, IconLengh);
+                    g.DrawImage(IconImage[(LightSensorEn == true) ? 3 : 0], (UI.Height - IconLengh) / 2, (UI.Height - IconLengh) / 2, IconLengh, IconLengh);
                     break;
             }
 

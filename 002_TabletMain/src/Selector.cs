@@ -134,17 +134,17 @@ namespace TabletMain
             // Each of Act[0..3] adds its own bit when on (5, 7, 6, 4), and bit 3 is set in every
             // case. With Act[0] and Act[2] on: 0x20 | 0x40 | 0x08 = 0x68. All off gives 0x08, and
             // all on gives 0xF8.
-            byte tempA = (byte)(((Act[0]==true)?((1 << 5) | (1 << 3)):(1 << 3)) |
-                                ((Act[1]==true)?((1 << 7) | (1 << 3)):(1 << 3)) |
-                                ((Act[2]==true)?((1 << 6) | (1 << 3)):(1 << 3)) |
-                                ((Act[3]==true)?((1 << 4) | (1 << 3)):(1 << 3)));
+            byte actMask = (byte)(((Act[0]==true)?((1 << 5) | (1 << 3)):(1 << 3)) |
+                                  ((Act[1]==true)?((1 << 7) | (1 << 3)):(1 << 3)) |
+                                  ((Act[2]==true)?((1 << 6) | (1 << 3)):(1 << 3)) |
+                                  ((Act[3]==true)?((1 << 4) | (1 << 3)):(1 << 3)));
 
              // The port write comes before the registry check, so the controller gets the mask
              // even when the RF key cannot be opened.
-             EcApi.bWrite_Port(0x1082, tempA);
+             EcApi.bWrite_Port(0x1082, actMask);
              if (mykey != null)
              {
-                 mykey.SetValue("ACT", tempA, Microsoft.Win32.RegistryValueKind.DWord);
+                 mykey.SetValue("ACT", actMask, Microsoft.Win32.RegistryValueKind.DWord);
                  mykey.Close();
              }
 
