@@ -15,8 +15,8 @@ namespace TabletTests
     /// </summary>
     public class AppProcess
     {
-        public static readonly string TabletMain = Path.Combine(Paths.Root, "002_TabletMain", "bin", "Debug", "net48", "TabletMain.exe");
-        public static readonly string InstallHost = Path.Combine(Paths.Root, "001_CustomAction", "example", "bin", "Debug", "net48", "InstallHost.exe");
+        public static readonly string TabletMain = Path.Combine(Paths.Root, "TabletMain", "bin", "Debug", "net48", "TabletMain.exe");
+        public static readonly string InstallHost = Path.Combine(Paths.Root, "CustomAction", "example", "bin", "Debug", "net48", "InstallHost.exe");
 
         public Process Process;
         private string home;

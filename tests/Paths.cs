@@ -5,6 +5,6 @@ namespace TabletTests
     public static class Paths
     {
         public static readonly string Root = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(new System.Uri(typeof(Paths).Assembly.CodeBase).LocalPath), "..", "..", "..", ".."));
-        public static readonly string Sar = Path.Combine(Root, "002_TabletMain", "bin", "Debug", "net48", "SAR.exe");
+        public static readonly string Sar = Path.Combine(Root, "TabletMain", "bin", "Debug", "net48", "SAR.exe");
     }
 }
